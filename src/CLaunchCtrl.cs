@@ -8,7 +8,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using PRIBETRO.Engine;
-using FB;
 
 public class CLaunchCtrl : MonoBehaviour
 {

@@ -255,7 +255,7 @@ public class CLaunchPatchWnd: MonoBehaviour
 
                 case EnumPatchResult.FailedDownloadRemoteVersion:
                     {
-                        if (NativeUtility.GetNetworkInfo() == NetInfo.NONE)
+                        if (NativeUtility.GetNetworkInfo() == EnumNetworkType.NONE)
                         {
                             ShowMessageBox(LocalStringInternal.GetString("LaunchText11"), CheckPatch, Quit);
                         }

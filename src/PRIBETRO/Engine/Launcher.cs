@@ -62,7 +62,7 @@ namespace PRIBETRO.Engine
 			int launchCode = 0;
 			if (UseBundle)
 			{
-				if (PatchMgr.Inst.GetFilePatchStatus(GAMELAUNCHER_BUNDLE_NAME) == EnumFilePatchStatus.Patched)
+				if (PatchMgr.Inst.GetFilePatchStatus(GAMELAUNCHER_BUNDLE_NAME) == EnumFilePatchStatus.IsPatched)
 				{
 					launchCode = 1;
 					string path = PatchMgr.Inst.PatchPath + GAMELAUNCHER_BUNDLE_NAME;

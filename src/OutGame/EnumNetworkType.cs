@@ -1,0 +1,11 @@
+/*
+ * The network state that NativeUtility reports.
+ */
+namespace OutGame
+{
+    public enum EnumNetworkType
+    {
+        NONE = 0,
+        WiFi = 1
+    }
+}
