@@ -17,6 +17,7 @@ public class LaunchScene
 
     public GameObject SplashRoot;
     public GameObject LaunchRoot;
+    public RawImage Logo;
     public CLaunchPatchWnd LaunchWnd;
     public Text PatchMessage;
     public Text ProgressText;
@@ -69,7 +70,8 @@ public class LaunchScene
         SetField(ctrl, "m_weldalor", ChildWith<RawImage>(scene.LaunchRoot, "weldalor"));
         SetField(ctrl, "m_dravoro", ChildWith<RawImage>(scene.LaunchRoot, "dravoro"));
         SetField(ctrl, "m_dravoro_2", ChildWith<RawImage>(scene.LaunchRoot, "dravoro_2"));
-        SetField(ctrl, "m_teamsport", ChildWith<RawImage>(scene.LaunchRoot, "teamsport"));
+        scene.Logo = ChildWith<RawImage>(scene.LaunchRoot, "teamsport");
+        SetField(ctrl, "m_teamsport", scene.Logo);
         var logo = Child(scene.LaunchRoot, "logo");
         logo.SetActive(false);
         SetField(ctrl, "m_logoImg", logo);

@@ -336,6 +336,8 @@ namespace PRIBETRO.Engine
 				if (mainPath != null)
 				{
 					Debug.Log ("CheckObbStatus 8");
+					Status = EnumPatchStatus.ExtractorOBB;
+					yield return obj.StartCoroutine (DecompressFileFromZip (mainPath, LOCAL_PATCH_DIR));
 					Status = EnumPatchStatus.CheckOBBFinish;
 				}
 				else
