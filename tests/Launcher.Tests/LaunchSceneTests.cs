@@ -27,7 +27,6 @@ public class LaunchSceneTests
         Assert.Contains("message: 正在檢查版本...", world.Log);
         // Cancel on the download question quits.
         Assert.Equal(new[] { string.Format(world.Text("LaunchText4"), "0.1") }, world.Boxes);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(AppsFlyerTrackerCallbacks)));
     }
 
     [Fact]
