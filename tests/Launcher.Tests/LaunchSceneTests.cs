@@ -119,7 +119,7 @@ public class LaunchSceneTests
         Directory.CreateDirectory(world.Data + "/obb");
         using (var zip = ZipFile.Open(world.Data + "/obb/main.1.com.example.launch.obb", ZipArchiveMode.Create))
         {
-            foreach (string name in new[] { "assets/res/a.txt", "assets/b.txt" })
+            foreach (string name in new[] { "assets/", "assets/res/", "assets/res/a.txt", "assets/b.txt" })
             {
                 using (var writer = new StreamWriter(zip.CreateEntry(name).Open()))
                 {
@@ -128,7 +128,7 @@ public class LaunchSceneTests
             }
         }
         Assert.Equal("launched", world.Start(true));
-        Assert.Contains("message: " + string.Format(world.Text("LaunchText33"), 2, 2), world.Log);
+        Assert.Contains("message: " + string.Format(world.Text("LaunchText33"), 4, 4), world.Log);
         Assert.Equal("assets/res/a.txt", File.ReadAllText(world.Data + "/patch/res/a.txt"));
         Assert.Equal("assets/b.txt", File.ReadAllText(world.Data + "/patch/b.txt"));
         Assert.True(File.Exists(world.Data + "/patch/obb.txt"));

@@ -386,7 +386,7 @@ namespace PRIBETRO.Engine
 							folderName = zipEntry.Name.Substring (prefix.Length);
 						}
 
-						Directory.CreateDirectory (Path.Combine (outputPath, Path.GetDirectoryName (folderName)));
+						Directory.CreateDirectory (Path.Combine (outputPath, folderName));
 					}
 					else
 					{
