@@ -459,6 +459,10 @@ public class CLaunchPatchWnd: MonoBehaviour
             yield return null;
             Application.Quit();
         }
+        else
+        {
+            ShowMessageBox(LocalStringInternal.GetString("LaunchText10"), TryDownLoadNewVersion, Quit);
+        }
 
         yield break;
     }

@@ -99,6 +99,11 @@ public class LocalStringInternal
             reader.ReadRow(row); // 跳过表头
             while (reader.ReadRow(row))
             {
+                // A blank line reads as a row with no columns and is skipped.
+                if (row.Count == 0)
+                {
+                    continue;
+                }
                 string[] strings;
                 // A duplicate key reuses the earlier array, so later rows overwrite the columns
                 // they supply. For example, "k,x,y" followed by "k,a" leaves KOR=a and ENG=y.

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
 using PRIBETRO.Engine;
 using UnityEngine;
@@ -61,19 +62,35 @@ public class LaunchSceneTests
         Assert.Empty(world.Boxes);
     }
 
+    const string Code = "assets/res/code.bytes.bd";
+
+    static void AddCodeBundle(LaunchWorld world, string checksum)
+    {
+        Directory.CreateDirectory(world.RemoteFile("assets/res"));
+        File.WriteAllBytes(world.RemoteFile(Code), new byte[1572864]);
+        var list = JObject.Parse(File.ReadAllText(world.RemoteFile("assets/checksum.asset.bd")));
+        ((JArray)list["checksum.asset"]["GlobalData"]).Add(JObject.FromObject(new { filename = Code, filesize = 1572864, checksum1 = checksum }));
+        File.WriteAllText(world.RemoteFile("assets/checksum.asset.bd"), list.ToString());
+    }
+
     [Fact]
     public void J3_ChangedCodeBundleOfMegabytesEndsInRelaunch()
     {
         var world = new LaunchWorld();
-        string code = "assets/res/code.bytes.bd";
-        Directory.CreateDirectory(world.RemoteFile("assets/res"));
-        File.WriteAllBytes(world.RemoteFile(code), new byte[1572864]);
-        var list = JObject.Parse(File.ReadAllText(world.RemoteFile("assets/checksum.asset.bd")));
-        ((JArray)list["checksum.asset"]["GlobalData"]).Add(JObject.FromObject(new { filename = code, filesize = 1572864, checksum1 = "c0de" }));
-        File.WriteAllText(world.RemoteFile("assets/checksum.asset.bd"), list.ToString());
+        AddCodeBundle(world, Convert.ToHexString(MD5.HashData(new byte[1572864])).ToLowerInvariant());
         Assert.Equal("quit", world.Start(true, true));
         Assert.Equal(new[] { string.Format(world.Text("LaunchText5"), "1.5"), world.Text("LaunchText1") }, world.Boxes);
-        Assert.Equal(1572864, new FileInfo(world.Data + "/patch/" + code).Length);
+        Assert.Equal(1572864, new FileInfo(world.Data + "/patch/" + Code).Length);
+    }
+
+    [Fact]
+    public void J4_CodeBundleNotMatchingItsChecksumIsNotInstalled()
+    {
+        var world = new LaunchWorld();
+        AddCodeBundle(world, "c0de");
+        Assert.Equal("quit", world.Start(true, false));
+        Assert.Equal(new[] { string.Format(world.Text("LaunchText5"), "1.5"), world.Text("LaunchText15") }, world.Boxes);
+        Assert.False(File.Exists(world.Data + "/patch/" + Code));
     }
 
     [Theory]
@@ -88,6 +105,17 @@ public class LaunchSceneTests
         Assert.Equal(answers.Length, world.Boxes.Length);
         Assert.Equal(world.Text(key), world.Boxes[answers.Length - 1]);
         Assert.Equal(world.Text(key), world.Boxes[answers.Length / 2 - 1]);
+    }
+
+    [Theory]
+    [InlineData("Service Unavailable")]
+    [InlineData("{\"max_ver\": 14064}")]
+    public void J4_UnreadableVersionReplyShowsTheVersionServerBox(string reply)
+    {
+        var world = new LaunchWorld();
+        File.WriteAllText(world.Server + "/get_version", reply);
+        Assert.Equal("quit", world.Start());
+        Assert.Equal(new[] { world.Text("LaunchText12") }, world.Boxes);
     }
 
     [Fact]

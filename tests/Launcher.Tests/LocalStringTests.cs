@@ -47,9 +47,9 @@ public class LocalStringTests
     }
 
     [Fact]
-    public void J9_DuplicateKeysShorterRowKeepsTheEarlierColumnsItLacks()
+    public void J9_DuplicateKeysShorterRowKeepsTheEarlierColumnsItLacksAndBlankLinesAreSkipped()
     {
-        Init("key,KOR,ENG,CHN,TWN\nk,x,y\nk,a\nshort,only\n");
+        Init("key,KOR,ENG,CHN,TWN\nk,x,y\n\nk,a\nshort,only\n");
         LocalStringInternal.CurrentLanguage = LocalStringInternal.Language.KOR;
         Assert.Equal("a", LocalStringInternal.GetString("k"));
         LocalStringInternal.CurrentLanguage = LocalStringInternal.Language.ENG;

@@ -546,19 +546,19 @@ namespace PRIBETRO.Engine
 			if(!string.IsNullOrEmpty(versionInfo))
 			{	
 				//解析json
-				JsonData data = JsonMapper.ToObject(versionInfo);
-				if(data != null){
-					try{
+				try{
+					JsonData data = JsonMapper.ToObject(versionInfo);
+					if(data != null){
 						engineVersion = int.Parse( data["min_ver"].ToString());
 						gameVersion =int.Parse(  data["max_ver"].ToString());
 						remote_game_base_url = data["resource_url"].ToString();
 						backup_remote_game_base_url = data["resource_url"].ToString();
 						patchVersion = 0;
 						return true;
-					}catch(FormatException)
-					{
-						Debug.LogError("error parsing version info: " + versionInfo);
 					}
+				}catch(Exception)
+				{
+					Debug.LogError("error parsing version info: " + versionInfo);
 				}
 			}
 			engineVersion = EngineVersion;
@@ -588,6 +588,10 @@ namespace PRIBETRO.Engine
 				catch(FormatException)
 				{
 					Debug.LogError("format error when reading local game version : " + filename);
+				}
+				catch(IndexOutOfRangeException)
+				{
+					Debug.LogError("empty local game version : " + filename);
 				}
 			}
 			if(m_LocalEngineVersion > m_LocalGameVersion && checkOverwriteInstall)
@@ -1122,8 +1126,8 @@ namespace PRIBETRO.Engine
 					yield break;
 				}
 
-                string checksumInFile = codeInfo.checksum1;
-                if (checksumInFile != codeInfo.checksum1)
+                string checksumInFile = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(data));
+                if (!checksumInFile.Equals(codeInfo.checksum1, StringComparison.OrdinalIgnoreCase))
 				{
                     m_Error = true;
 					yield break;
