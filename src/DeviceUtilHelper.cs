@@ -38,112 +38,67 @@ public class DeviceUtilHelper
 
 	public string GetMCC()
 	{
-		string mcc = string.Empty;
-
-        mcc = _AndroidObject.CallStatic<string>("getMCC", SingletonHolder.instance_context);
-        return mcc;
+        return _AndroidObject.CallStatic<string>("getMCC", SingletonHolder.instance_context);
 	}
 
 	public string GetMNC()
 	{
-		string mnc = string.Empty;
-
-        mnc = _AndroidObject.CallStatic<string>("getMNC", SingletonHolder.instance_context);
-        return mnc;
+        return _AndroidObject.CallStatic<string>("getMNC", SingletonHolder.instance_context);
 	}
 
 	public string GetSystemLanguage()
 	{
-		string systemLanguage = string.Empty;
-
-
-        systemLanguage = _AndroidObject.CallStatic<string>("getSystemLanguage");
-
-        return systemLanguage;
+        return _AndroidObject.CallStatic<string>("getSystemLanguage");
 	}
 	public string GetSystemCountry()
 	{
-		string systemCountry = string.Empty;
-
-        systemCountry = _AndroidObject.CallStatic<string>("getCountry");
-
-        return systemCountry;
+        return _AndroidObject.CallStatic<string>("getCountry");
 	}
 
 	public string GetSystemModel()
 	{
-		string systemDeviceModel = string.Empty;
-
-        systemDeviceModel = _AndroidObject.CallStatic<string>("getSystemModel");
-
-        return systemDeviceModel;
+        return _AndroidObject.CallStatic<string>("getSystemModel");
 	}
 
 	public string GetAppInstallTime()
 	{
-		string appInstallTime = string.Empty;
-
-        appInstallTime = _AndroidObject.CallStatic<string>("getAppInstallTime", SingletonHolder.instance_context);
-
-        return appInstallTime;
+        return _AndroidObject.CallStatic<string>("getAppInstallTime", SingletonHolder.instance_context);
 	}
 
 	public string GetDeviceBrand()
 	{
-		string appInstallTime = string.Empty;
-
-        appInstallTime = _AndroidObject.CallStatic<string>("getDeviceBrand");
-
-        return appInstallTime;
+        return _AndroidObject.CallStatic<string>("getDeviceBrand");
 	}
 
 	public string IsX86()
 	{
-		string appInstallTime = string.Empty;
-
-        appInstallTime = _AndroidObject.CallStatic<string>("isX86");
-
-        return appInstallTime;
+        return _AndroidObject.CallStatic<string>("isX86");
 	}
 
 
 	public string GetOsVersion()
 	{
-		string appInstallTime = string.Empty;
-
-        appInstallTime = _AndroidObject.CallStatic<string>("getOsVersion");
-
-        return appInstallTime;
+        return _AndroidObject.CallStatic<string>("getOsVersion");
 	}
 
 	public string GetAndroidID()
 	{
-		string androidID = string.Empty;
-
-        androidID = _AndroidObject.CallStatic<string>("getAndroidID", SingletonHolder.instance_context);
-
-        return androidID;
+        return _AndroidObject.CallStatic<string>("getAndroidID", SingletonHolder.instance_context);
 	}
 
     public string GetChannel()
     {
-        string channelString = string.Empty;
-		channelString = "0";
-        return channelString;
+        return "0";
     }
 
     public string GetChildChannel()
     {
-        string channelDetailString = string.Empty;
-		channelDetailString = "0";
-        return channelDetailString;
+        return "0";
     }
 
 	public string GetGPChannel()
 	{
-		string gp_channel = string.Empty;
-		gp_channel = "0";
-		return gp_channel;
+		return "0";
 	}
 
 	private string adid = "null";
@@ -154,20 +109,12 @@ public class DeviceUtilHelper
 
     public string CheckFirstIn()
     {
-        string first_in = string.Empty;
-
-        first_in = _AndroidObject.CallStatic<string>("checkFirstIn", SingletonHolder.instance_context);
-
-        return first_in;
+        return _AndroidObject.CallStatic<string>("checkFirstIn", SingletonHolder.instance_context);
     }
 
     public string GetNetWorkType()
     {
-        int network_type = -1;
-
-        network_type = _AndroidObject.CallStatic<int>("getNetworkState", SingletonHolder.instance_context);
-
-        return network_type.ToString(); 
+        return _AndroidObject.CallStatic<int>("getNetworkState", SingletonHolder.instance_context).ToString();
     }
 
 	private static string locationCache = null;
