@@ -639,12 +639,12 @@ namespace PRIBETRO.Engine
 	        
 			string URL = GetRemoteVersionURL(false);
 
-			StringBuilder DNSInStr = new StringBuilder(URL);
-			DNSInStr.Append("?client_version=");
-			DNSInStr.Append(m_LocalEngineVersion);
-			DNSInStr.Append("&mode=");
-			DNSInStr.Append(GetChannelName());
-			URL = DNSInStr.ToString();
+			StringBuilder urlBuilder = new StringBuilder(URL);
+			urlBuilder.Append("?client_version=");
+			urlBuilder.Append(m_LocalEngineVersion);
+			urlBuilder.Append("&mode=");
+			urlBuilder.Append(GetChannelName());
+			URL = urlBuilder.ToString();
 
 			Debug.Log(string.Format("get_version1: {0}", URL));
 
@@ -657,12 +657,12 @@ namespace PRIBETRO.Engine
 	        if(!string.IsNullOrEmpty(m_WWW.error))
 	        {
 	            URL = GetRemoteVersionURL(true);
-				DNSInStr = new StringBuilder(URL);
-				DNSInStr.Append("?client_version=");
-				DNSInStr.Append(m_LocalEngineVersion);
-				DNSInStr.Append("&mode=");
-				DNSInStr.Append(GetChannelName());
-				URL = DNSInStr.ToString();
+				urlBuilder = new StringBuilder(URL);
+				urlBuilder.Append("?client_version=");
+				urlBuilder.Append(m_LocalEngineVersion);
+				urlBuilder.Append("&mode=");
+				urlBuilder.Append(GetChannelName());
+				URL = urlBuilder.ToString();
 
 				Debug.Log(string.Format("get_version2: {0}", URL));
 
@@ -1156,7 +1156,7 @@ namespace PRIBETRO.Engine
 		
 		void UpdateVersion()
 		{
-			var remoteInfo = m_LocalChecksumInfo;
+			var localInfo = m_LocalChecksumInfo;
             var mergedInfo = m_RemoteFinalChecksumInfo;
             List<CheckSumData> finalPatchedFileInfo = new List<CheckSumData>();
             foreach(var remoteChecksumInfo in mergedInfo)
@@ -1164,7 +1164,7 @@ namespace PRIBETRO.Engine
                 bool needDownload = true;
                 CheckSumData remoteChecksum = remoteChecksumInfo.Value;
                 CheckSumData localChecksum;
-                if (remoteInfo.TryGetValue(remoteChecksumInfo.Key, out localChecksum))
+                if (localInfo.TryGetValue(remoteChecksumInfo.Key, out localChecksum))
                 {
                     if (remoteChecksum.checksum1 == localChecksum.checksum1)
                     {
@@ -1177,7 +1177,7 @@ namespace PRIBETRO.Engine
                 }
             }
 
-            foreach(var localChecksumInfo in remoteInfo)
+            foreach(var localChecksumInfo in localInfo)
             {
                 if (!mergedInfo.ContainsKey(localChecksumInfo.Key))
                 {
@@ -1187,16 +1187,16 @@ namespace PRIBETRO.Engine
                 }
             }
 			
-			string remoteFile = LOCAL_PATCH_DIR + CHECKSUM_FILENAME;
-            CreateDirIfNotExist(Path.GetDirectoryName(remoteFile));
-            using (FileStream fs = new FileStream(remoteFile, FileMode.Create))
+			string checksumFile = LOCAL_PATCH_DIR + CHECKSUM_FILENAME;
+            CreateDirIfNotExist(Path.GetDirectoryName(checksumFile));
+            using (FileStream fs = new FileStream(checksumFile, FileMode.Create))
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(fs, finalPatchedFileInfo);
                 fs.Flush();
                 fs.Close();
             }
-            SetFileNoBackup(remoteFile);
+            SetFileNoBackup(checksumFile);
 
 			string localFile = LOCAL_PATCH_DIR + VERSION_FILENAME;
 			CreateDirIfNotExist(Path.GetDirectoryName(localFile));
