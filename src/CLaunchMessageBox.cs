@@ -54,12 +54,12 @@ public class CLaunchMessageBox : MonoBehaviour
         m_MessageText.text = msg;
         OnOkButtonClick = okAction;
         OnCancelButtonClick = cancelAction;
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
     }
 
     public void Close()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     void OnEnable()

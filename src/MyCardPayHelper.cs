@@ -132,7 +132,7 @@ public class MyCardPayHelper : MonoBehaviour
 		{
 			Debug.Log("sdkOBJ.ReturnCode is Null");
 		}
-		if ((sdkOBJ.ReturnCode == "1"))
+		if (sdkOBJ.ReturnCode == "1")
 		{
 			Debug.Log("sdkOBJ.ReturnCode = 1");
 		}
