@@ -17,9 +17,9 @@ public class CLaunchButton : MonoBehaviour
 
     public System.Action<CLaunchButton> OnClick = null;
 
-    public void Init(Font m_Font)
+    public void Init(Font font)
     {
-        m_Text.font = m_Font;
+        m_Text.font = font;
     }
 
     private void OnDestroy()

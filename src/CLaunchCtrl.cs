@@ -123,24 +123,24 @@ public class CLaunchCtrl : MonoBehaviour
             }
             m_weldalor.gameObject.SetActive(false);
             m_teamsport.gameObject.SetActive(true);
-            var m_Color = m_teamsport.color;
-            m_Color.a = 0;
-            while (m_Color.a < 1)
+            var color = m_teamsport.color;
+            color.a = 0;
+            while (color.a < 1)
             {
-                m_teamsport.color = m_Color;
-                m_Color.a += 0.04f;
+                m_teamsport.color = color;
+                color.a += 0.04f;
                 yield return null;
             }
 
-            m_Color.a = 1;
-            m_teamsport.color = m_Color;
+            color.a = 1;
+            m_teamsport.color = color;
 
             yield return new WaitForSeconds(1);
 
-            while (m_Color.a > 0.1f)
+            while (color.a > 0.1f)
             {
-                m_teamsport.color = m_Color;
-                m_Color.a -= 0.04f;
+                m_teamsport.color = color;
+                color.a -= 0.04f;
                 yield return null;
             }
 

@@ -25,13 +25,13 @@ public class CLaunchMessageBox : MonoBehaviour
     private System.Action OnOkButtonClick;
     private System.Action OnCancelButtonClick; 
 
-    public void Init(Font m_Font)
+    public void Init(Font font)
     {
-        m_MessageText.font = m_Font;
-        m_TitleText.font = m_Font;
+        m_MessageText.font = font;
+        m_TitleText.font = font;
 
-        m_OkButton.Init(m_Font);
-        m_CancelButton.Init(m_Font);
+        m_OkButton.Init(font);
+        m_CancelButton.Init(font);
     }
 
     private void OnDestroy()
