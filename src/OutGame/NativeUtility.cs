@@ -8,9 +8,7 @@ namespace OutGame
         public static EnumNetworkType GetNetworkInfo()
         {
 #if UNITY_ANDROID && !UNITY_EDITOR
-        int networkInfo=1; 
-		networkInfo=AndroidUtility.GetNetworkInfo_Android();
-        return (EnumNetworkType)networkInfo;
+        return (EnumNetworkType)AndroidUtility.GetNetworkInfo_Android();
 #else
             return EnumNetworkType.WiFi;
 #endif
@@ -53,9 +51,7 @@ namespace OutGame
         public static EnumNetworkType GetDetailNetworkInfo()
         {
 #if UNITY_ANDROID && !UNITY_EDITOR
-        int networkInfo=1; 
-		networkInfo=AndroidUtility.GetDetailNetworkInfo_Android();
-        return (EnumNetworkType)networkInfo;
+        return (EnumNetworkType)AndroidUtility.GetDetailNetworkInfo_Android();
 #else
             return EnumNetworkType.WiFi;
 #endif
